@@ -140,6 +140,9 @@ public class JobTests
         Assert.StartsWith("walk_right", Sprite(robot));
         Assert.InRange(robot.transform.position.x, 1, 2);
         Assert.Single(Engine.scene, g => g.name == "Laser(Clone)");
+        Assert.Null(Get("LaserTrigger"));
+        Play("wait 0.5");
+        Assert.Null(Get("LaserTower"));
     }
 
     [Fact]
@@ -290,12 +293,15 @@ public class JobTests
     }
 
     [Fact]
-    public void Attack_KeepsTheSpritesOfARobotThatIsNotWalking()
+    public void Attack_KeepsTheSpritesOfARobotThatIsNotWalkingAndFiresTheWayItWalks()
     {
         Level1();
         Play("press Player Attack", "wait 2");
         Assert.Equal("robot", Sprite(Get("Player")));
         Assert.Null(Get("Laser(Clone)"));
         Assert.Equal(new Vector3(-3, 0), At("Player"));
+        Play("press Manager SpawnLeftButton", "drag 0 0 -1.9 0", "press Manager SpawnAttackButton", "drag 0 0 -4.5 0", "press Manager emergencyButton", "wait 1.2");
+        Assert.StartsWith("attack_left", Sprite(Get("Player")));
+        Near(-3.3, At("Laser(Clone)").x - At("Player").x);
     }
 }
