@@ -42,7 +42,7 @@ public class JobTests
         Assert.Equal(new[] { "move_left MoveLeft True", "move_right MoveRight True", "jump Jump False", "attack Attack False" },
             Tiles.Select(t => $"{Sprite(t)} {t.GetComponent<ActionBehaviour>().type} {t.transform.GetChild(0).gameObject.activeSelf}"));
         Assert.All(Tiles, t => Assert.False(t.GetComponent<ActionBehaviour>().enabled));
-        Assert.All(Tiles, t => Assert.Equal(Vector3.zero, t.transform.position));
+        Assert.All(Tiles, t => Assert.Equal(new Vector3(0, 0), t.transform.position));
     }
 
     [Fact]
@@ -110,7 +110,7 @@ public class JobTests
         Near(-1, At("Player").x);
         Assert.StartsWith("walk_right", Sprite(Get("Player")));
         Play("drag 0 0 0 2");
-        Assert.Equal(Vector3.zero, Tiles.Single().transform.position);
+        Assert.Equal(new Vector3(0, 0), Tiles.Single().transform.position);
     }
 
     [Fact]
