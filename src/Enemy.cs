@@ -55,10 +55,9 @@ public class Enemy : MonoBehaviour
             {
                 Attack();
             }
-            else
+            else if (enemyType == EnemyType.Turret)
             {
-                // Runs for every enemy type, so non-turret sprites are replaced with turretIdle
-                // when the flag turns off.
+                // Only a turret goes back to its idle sprite; the other types keep their own.
                 GetComponent<SpriteRenderer>().sprite = turretIdle;
             }
             

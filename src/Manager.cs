@@ -68,10 +68,11 @@ public class Manager : MonoBehaviour
     {
         player.tag = "Player";
         player.GetComponent<PlayerMovement>().Move(2);
-        // Locks every tile still held in the list; trashed tiles are destroyed but remain in the
-        // list.
+        // Locks every tile still held in the list; trashed tiles remain in the list as destroyed
+        // objects, which equal null and are skipped.
         foreach (var movement in movements)
-            movement.GetComponent<DragAndDrop>().SetPlaying(true);
+            if (movement != null)
+                movement.GetComponent<DragAndDrop>().SetPlaying(true);
 
 
     }
@@ -83,7 +84,8 @@ public class Manager : MonoBehaviour
     public void playerDied()
     {
         foreach (var movement in movements)
-            movement.GetComponent<DragAndDrop>().SetPlaying(false);
+            if (movement != null)
+                movement.GetComponent<DragAndDrop>().SetPlaying(false);
     }
 
     public void ReviveButton()

@@ -66,10 +66,11 @@ public class PlayerLaser : MonoBehaviour
 
         }
 
-        // Hitting the trigger kills the first tagged tower and consumes the trigger.
+        // Hitting the trigger kills the first tagged tower, if one is left, and consumes the
+        // trigger.
         if (other.gameObject.tag == "laserTrigger")
         {
-            GameObject.FindGameObjectWithTag("LaserTower").GetComponent<LaserTower>().Die();
+            GameObject.FindGameObjectWithTag("LaserTower")?.GetComponent<LaserTower>().Die();
             
             Destroy(other.gameObject);
         }

@@ -40,14 +40,15 @@ public class PlayerMovement : MonoBehaviour
 
         timer += Time.deltaTime;
 
-        // The death animation plays at 0.25 seconds per frame and loops, dropping a corpse each
-        // time it wraps.
+        // The death animation plays once at 0.25 seconds per frame; when it wraps, the robot drops
+        // its corpse and is destroyed.
         if (died && timer >= 0.25f)
         {
             timer = 0;
             if(curFrame >= curArray.Length)
             {
                 Instantiate(corpse, transform.position, Quaternion.identity);
+                Destroy(gameObject);
                 curFrame = 0;
             }
             sr.sprite = curArray[curFrame];
@@ -174,12 +175,11 @@ public class PlayerMovement : MonoBehaviour
     public void Death()
     {
         died = true;
+        // The robot stands still while its death animation plays.
+        Stop();
         curArray = deathArray;
         curFrame = 0;
         manager.deathPanel.SetActive(true);
-        // The object is destroyed at the end of the frame, so the death animation set above does
-        // not play.
-        Destroy(gameObject);
 
         GameObject.Find("Manager").GetComponent<Manager>().playerDied();
     

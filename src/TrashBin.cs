@@ -26,8 +26,8 @@ public class TrashBin : MonoBehaviour
         if (collision.GetComponent<Collider2D>().CompareTag("Movement"))
         {
             this.gameObject.GetComponent<SpriteRenderer>().sprite = trashBinClose;
-            // Restores full opacity in the same tint.
-            itemInTrashBin.GetComponent<SpriteRenderer>().color = new Color(0f, 0.596f, 1f, 1f);
+            // Restores the leaving tile to full opacity in the same tint.
+            collision.GetComponent<SpriteRenderer>().color = new Color(0f, 0.596f, 1f, 1f);
             // Assumes the exiting tile is the tracked one.
             itemInTrashBin = null;
         }

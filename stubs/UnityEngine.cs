@@ -17,6 +17,17 @@ namespace UnityEngine
 
         internal Object Clone() => (Object)MemberwiseClone();
 
+        /// <summary>As in the engine, a destroyed object equals null.</summary>
+        public static bool operator ==(Object a, Object b) => ReferenceEquals(a, b) || Gone(a) && Gone(b);
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+
+        static bool Gone(Object o) => o is null || (o as GameObject ?? (o as Component)?.gameObject)?.destroyed == true;
+
+        public override bool Equals(object other) => base.Equals(other);
+
+        public override int GetHashCode() => base.GetHashCode();
+
         public static void Destroy(GameObject obj) => Engine.doomed.Add(obj);
 
         public static GameObject Instantiate(GameObject original) => Engine.Copy(original, original.transform.position, original.transform.rotation);
@@ -51,7 +62,7 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T GetComponent<T>() => destroyed ? throw new InvalidOperationException(name + " has been destroyed") : components.OfType<T>().FirstOrDefault();
 
         /// <summary>Calls the method on every script of the object; tells whether one has it.</summary>
         public bool SendMessage(string methodName, object value = null)

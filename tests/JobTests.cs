@@ -28,10 +28,13 @@ public class JobTests
 
     static void Near(double expected, double actual) => Assert.InRange(actual, expected - 0.1, expected + 0.1);
 
+    /// <summary>The panel shows; the robot plays its death frames, then leaves its corpse and is removed.</summary>
     static void Dead()
     {
-        Assert.Null(Get("Player"));
         Assert.True(Get("DeathPanel").activeSelf);
+        Play("wait 1");
+        Assert.Null(Get("Player"));
+        Assert.NotNull(Get("Corpse(Clone)"));
     }
 
     [Fact]
@@ -105,7 +108,7 @@ public class JobTests
     public void Job5_StartTagsTheRobotWalksItRightAndLocksTiles()
     {
         Level1();
-        Play("press Manager SpawnRightButton", "press Manager emergencyButton", "wait 1");
+        Play("press Manager SpawnJumpButton", "drag 0 0 0 -3", "press Manager SpawnRightButton", "press Manager emergencyButton", "wait 1");
         Assert.Equal("Player", Get("Player").tag);
         Near(-1, At("Player").x);
         Assert.StartsWith("walk_right", Sprite(Get("Player")));
@@ -223,16 +226,19 @@ public class JobTests
         Assert.True(animator.GetBool("Dead"));
         Play("press Manager emergencyButton", "wait 4");
         Dead();
+        Assert.Equal(new[] { "laser_enemy", "spikes" }, new[] { Get("LaserEnemy"), Get("SpikeTrap") }.Select(Sprite));
         Play("press DeathPanel ReviveClick", "press Manager SpawnLeftButton", "drag 0 0 -1 0", "press Manager emergencyButton", "wait 4");
         Dead();
     }
 
     [Fact]
-    public void Job12_DeathShowsThePanelAndUnlocksTheTiles()
+    public void Job12_DeathShowsThePanelLeavesACorpseWhereTheRobotStoppedAndUnlocksTheTiles()
     {
         Level1();
-        Play("press Manager SpawnLeftButton", "drag 0 0 -1.9 0", "press Manager emergencyButton", "wait 3");
+        Play("press Manager SpawnJumpButton", "drag 0 0 0 -3", "press Manager SpawnLeftButton", "drag 0 0 -1.9 0", "press Manager emergencyButton", "wait 2");
+        Assert.Equal("death0", Sprite(Get("Player")));
         Dead();
+        Near(-6, At("Corpse(Clone)").x);
         Play("drag -1.9 0 1 0");
         Near(1, Tiles.Single().transform.position.x);
     }
