@@ -44,8 +44,8 @@ public class DragAndDrop : MonoBehaviour
     private Vector2 GetMousePos()
     {
         Vector2 mousePosition = Input.mousePosition;
-        // Assumes an orthographic main camera; z is dropped by the Vector2 cast.
-        return (Vector2)Camera.main.ScreenToWorldPoint(mousePosition);
+        // Assumes an orthographic main camera; z is dropped by the conversion to Vector2.
+        return Camera.main.ScreenToWorldPoint(mousePosition);
     }
 
     private void OnMouseUp()

@@ -47,6 +47,6 @@ public class Resize : MonoBehaviour
     private Vector2 GetMousePos()
     {
         Vector2 mousePosition = Input.mousePosition;
-        return (Vector2)Camera.main.ScreenToWorldPoint(mousePosition);
+        return Camera.main.ScreenToWorldPoint(mousePosition);
     }
 }
